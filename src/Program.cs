@@ -114,20 +114,7 @@ namespace MailAttachmentManager
                 ISourceProgram sourceProgram = null;
                 foreach (MailAccountSetting mailAccountSetting in SettingsManager.ApplicationSettings.MailAccountSettings)
                 {
-                    switch (mailAccountSetting.AccountType)
-                    {
-                        case MailAccountEnums.MailAccountSettingEnum.Pop3:
-                        case MailAccountEnums.MailAccountSettingEnum.Pop3S:
-                            sourceProgram = new Pop3();
-                            break;
-                        case MailAccountEnums.MailAccountSettingEnum.Imap:
-                        case MailAccountEnums.MailAccountSettingEnum.ImapS:
-                            sourceProgram = new Imap();
-                            break;
-                        case MailAccountEnums.MailAccountSettingEnum.None:
-                        default:
-                            throw new NoNullAllowedException("MailAccountSetting.AccountType darf nicht null sein!");
-                    }
+                    sourceProgram = CreateSourceProgram(mailAccountSetting.AccountType);
                     sourceProgram.ProgressEventHandler += Program_ProgressEventHandler;
                     try
                     {
@@ -146,6 +133,28 @@ namespace MailAttachmentManager
             finally
             {
                 IsRuning = false;
+            }
+        }
+
+        /// <summary>
+        /// Creates the source for an account type. The settings dialog uses it for its connection
+        /// test.
+        /// </summary>
+        internal static ISourceProgram CreateSourceProgram(MailAccountEnums.MailAccountSettingEnum accountType)
+        {
+            switch (accountType)
+            {
+                case MailAccountEnums.MailAccountSettingEnum.Pop3:
+                case MailAccountEnums.MailAccountSettingEnum.Pop3S:
+                    return new Pop3();
+                case MailAccountEnums.MailAccountSettingEnum.Imap:
+                case MailAccountEnums.MailAccountSettingEnum.ImapS:
+                    return new Imap();
+                case MailAccountEnums.MailAccountSettingEnum.ExchangeOAuth:
+                    return new ExchangeOAuth();
+                case MailAccountEnums.MailAccountSettingEnum.None:
+                default:
+                    throw new NoNullAllowedException("MailAccountSetting.AccountType darf nicht null sein!");
             }
         }
 

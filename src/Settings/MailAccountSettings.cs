@@ -29,7 +29,7 @@ namespace MailAttachmentManager.Settings
                             this.Port = 110; // Default for unencrypted POP3
                             this.UseSsl = false;
                             break;
-                        case MailAccountSettingEnum.Pop3s:
+                        case MailAccountSettingEnum.Pop3S:
                             this.Port = 995; // POP3S
                             this.UseSsl = true;
                             break;
@@ -37,7 +37,7 @@ namespace MailAttachmentManager.Settings
                             this.Port = 143; // Default for unencrypted IMAP
                             this.UseSsl = false;
                             break;
-                        case MailAccountSettingEnum.Imaps:
+                        case MailAccountSettingEnum.ImapS:
                             this.Port = 993; // IMAPS
                             this.UseSsl = true;
                             break;
@@ -115,9 +115,10 @@ namespace MailAttachmentManager.Settings
             /// </summary>
             None = -1, // Use none of the available types
             Pop3 = 10, // Unencrypted Pop3
-            Pop3s = 11, // POP3 with SSL
+            Pop3S = 11, // POP3 with SSL
             Imap = 20, // Unencrypted IMAP
-            Imaps = 21, // IMAP with SSL
+            ImapS = 21, // IMAP with SSL
+            ExchangeOAuth = 30, // Exchange Online with OAuth
         }
     }
 }

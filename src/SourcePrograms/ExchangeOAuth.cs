@@ -99,7 +99,7 @@ namespace MailAttachmentManager.SourcePrograms
                                                     // from different messages apart. Equal names within
                                                     // the same second still overwrite each other,
                                                     // because WriteAllBytes replaces existing files.
-                                                    string fullFileName = Path.Combine(mailAccountSetting.OutputDirectoryName, $"{item.DateTimeReceived.ToString("yyyyMMddhhmmss")}_{attachmentFileName}");
+                                                    string fullFileName = Path.Combine(mailAccountSetting.OutputDirectoryName, $"{item.DateTimeReceived.ToString("yyyyMMddHHmmss")}_{attachmentFileName}");
                                                     ProgressEventHandler?.Invoke($"ExchangeOAuthClient: Datei {fullFileName} wird heruntergeladen", EventArgs.Empty);
                                                     using (MemoryStream memoryStream = new())
                                                     {

@@ -64,9 +64,10 @@ for _ in $(seq 50); do [ -f "$dir/run/master.pid" ] && break; sleep 0.1; done
 
 export MAM_TEST_HOST=127.0.0.1 MAM_TEST_IMAP_PORT=10143 MAM_TEST_POP3_PORT=10110
 # HOME in the temp dir keeps the licence key and the password keys of the tests apart from the user's.
-runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe)
+packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
+runner="$packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
 status=0
-HOME="$dir/home" MONO_IOMAP=all xvfb-run -a mono "$runner" tests/bin/Release/net48/MailAttachmentManager.Tests.dll -noshadow -parallel none | tee "$dir/tests.log" || status=$?
+HOME="$dir/home" xvfb-run -a mono "$runner" tests/bin/Release/net48/MailAttachmentManager.Tests.dll -noshadow -parallel none | tee "$dir/tests.log" || status=$?
 # The runner's summary as the plain line that CI reads.
 grep -o 'Total: [0-9]*, Errors: [0-9]*, Failed: [0-9]*, Skipped: [0-9]*' "$dir/tests.log" | tail -n 1 |
   awk -F'[:,] *' '{print "tests: " $2 - $6 - $8 - $4 " passed, " $6 + $4 " failed, " $8 " skipped"}'

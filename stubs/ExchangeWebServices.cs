@@ -30,10 +30,7 @@ namespace Microsoft.Exchange.WebServices.Data
     {
         public OAuthCredentials(string token)
         {
-            Token = token;
         }
-
-        internal string Token { get; }
     }
 
     public class ExchangeService

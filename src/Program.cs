@@ -74,7 +74,7 @@ namespace MailAttachmentManager
                 // The task is not awaited; Main polls IsRuning instead. This relies on RunAsync
                 // setting the flag before its first await and clearing it in finally, which also
                 // happens when an account throws.
-                RunAsync().GetAwaiter();
+                Task runTask = RunAsync();
                 while (IsRuning)
                 {
                     Thread.Sleep(600);
@@ -86,6 +86,15 @@ namespace MailAttachmentManager
                 {
                     // Using ticks in the name gives each run its own log file.
                     File.AppendAllText(Path.Combine(new FileInfo(SettingsManager.FullFileName).DirectoryName, "LOG", $"{DateTime.Now.Ticks}.log"), stringBuilderLogFile.ToString());
+                }
+                // A failed run ends with exit code 1, so that the caller sees the failure.
+                try
+                {
+                    runTask.Wait();
+                }
+                catch (AggregateException)
+                {
+                    Environment.ExitCode = 1;
                 }
             }
         }
@@ -206,7 +215,8 @@ namespace MailAttachmentManager
                 switch (mailAccountSetting.AccountType)
                 {
                     case MailAccountEnums.MailAccountSettingEnum.None:
-                        return true;
+                        _ = MessageBox.Show("Ein Kontotyp ist nicht konfiguriert.\r\nBitte überprüfen und neu starten!", "Fehler", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        return false;
 
                     case MailAccountEnums.MailAccountSettingEnum.Pop3:
                     case MailAccountEnums.MailAccountSettingEnum.Pop3S:
@@ -243,7 +253,7 @@ namespace MailAttachmentManager
                         continue;
 
                     default:
-                        return true;
+                        continue;
                 }
             }
             return true;

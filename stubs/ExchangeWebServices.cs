@@ -47,7 +47,9 @@ namespace Microsoft.Exchange.WebServices.Data
         public FindItemsResults<Item> FindItems(WellKnownFolderName parentFolderName, SearchFilter searchFilter, ItemView view)
         {
             List<Item> found = InboxItems.Where(searchFilter.Matches).ToList();
-            return new FindItemsResults<Item>(found.Take(view.PageSize).ToList(), found.Count);
+            List<Item> page = found.Skip(view.Offset).Take(view.PageSize).ToList();
+            int nextPageOffset = view.Offset + page.Count;
+            return new FindItemsResults<Item>(page, found.Count, nextPageOffset < found.Count ? nextPageOffset : null);
         }
 
         /// <summary>
@@ -116,6 +118,7 @@ namespace Microsoft.Exchange.WebServices.Data
         }
 
         public int PageSize { get; }
+        public int Offset { get; set; }
     }
 
     public class FolderView
@@ -134,13 +137,16 @@ namespace Microsoft.Exchange.WebServices.Data
     {
         readonly List<T> items;
 
-        internal FindItemsResults(List<T> items, int totalCount)
+        internal FindItemsResults(List<T> items, int totalCount, int? nextPageOffset)
         {
             this.items = items;
             TotalCount = totalCount;
+            NextPageOffset = nextPageOffset;
         }
 
         public int TotalCount { get; }
+        public int? NextPageOffset { get; }
+        public bool MoreAvailable => NextPageOffset != null;
 
         public IEnumerator<T> GetEnumerator() => items.GetEnumerator();
 

@@ -4,6 +4,7 @@ using MailAttachmentManager.Settings;
 using Microsoft.Exchange.WebServices.Data;
 using Microsoft.Identity.Client;
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
@@ -58,11 +59,20 @@ namespace MailAttachmentManager.SourcePrograms
                     ProgressEventHandler?.Invoke($"ExchangeOAuthClient: E-Mails ab {SettingsManager.ApplicationSettings.MailIsGreaterThan} werden überprüft", EventArgs.Empty);
 
                     SearchFilter searchFilter = new SearchFilter.IsGreaterThan(ItemSchema.DateTimeReceived, SettingsManager.ApplicationSettings.MailIsGreaterThan);
-                    // At most 1000 items are returned by this call.
-                    FindItemsResults<Item> items = exchangeService.FindItems(WellKnownFolderName.Inbox, searchFilter, new ItemView(1000));
+                    // At most 1000 items are returned by each call. All pages are read before the
+                    // first message is moved, because a move shifts the offsets of later pages.
+                    ItemView itemView = new(1000);
+                    FindItemsResults<Item> items = exchangeService.FindItems(WellKnownFolderName.Inbox, searchFilter, itemView);
+                    List<Item> allItems = items.ToList();
+                    while (items.MoreAvailable)
+                    {
+                        itemView.Offset = items.NextPageOffset.Value;
+                        items = exchangeService.FindItems(WellKnownFolderName.Inbox, searchFilter, itemView);
+                        allItems.AddRange(items);
+                    }
                     if (items.TotalCount > 0)
                     {
-                        foreach (var item in items)
+                        foreach (var item in allItems)
                         {
                             if (item is EmailMessage message)
                             {
@@ -156,7 +166,8 @@ namespace MailAttachmentManager.SourcePrograms
             {
                 return true;
             }
-            if (attachment == null)
+            // With a filter set, attachments without a name are never saved.
+            if (attachment == null || attachment.Name == null)
             {
                 return false;
             }

@@ -51,6 +51,7 @@ namespace MailAttachmentManager.SourcePrograms
                     catch (Exception ex)
                     {
                         ProgressEventHandler?.Invoke($"ImapClient: beim initialisieren ist folgende Ausnahme ausgelöst worden {ex}", EventArgs.Empty);
+                        throw;
                     }
 
                     // Set the extension filter
@@ -127,6 +128,7 @@ namespace MailAttachmentManager.SourcePrograms
                         // Dispose the session
                         await client.DisconnectAsync(true);
                     }
+                    client.Dispose();
                 }
 
                 // Save the exportBegin timestamp
@@ -228,6 +230,7 @@ namespace MailAttachmentManager.SourcePrograms
                     // Dispose the session
                     await client.DisconnectAsync(true);
                 }
+                client.Dispose();
             }
         }
         public void Dispose()

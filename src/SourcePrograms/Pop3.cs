@@ -240,6 +240,7 @@ namespace MailAttachmentManager.SourcePrograms
                 {
                     await client.DisconnectAsync(true);
                 }
+                client.Dispose();
             }
         }
 

@@ -121,7 +121,8 @@ namespace MailAttachmentManager.SourcePrograms
                 {
                     ProgressEventHandler?.Invoke($"ImapClient: es ist folgende Ausnahme ausgelöst worden {ex}", EventArgs.Empty);
                     throw;
-                }                finally
+                }
+                finally
                 {
                     if (client != null && client.IsConnected)
                     {
@@ -170,7 +171,7 @@ namespace MailAttachmentManager.SourcePrograms
         {
             try
             {
-                foreach (dynamic attachment in attachments)
+                foreach (var attachment in attachments)
                 {
                     if (attachment != null && attachment is MimePart && AttachmentContainsExtension(extensions, attachment))
                     {

@@ -150,11 +150,11 @@ namespace MailAttachmentManager.SourcePrograms
                     return false;
                 }
                 // Tests the same sanitized name that SaveAttachments writes to disk.
-                var filePart = new FileInfo(FileNameSanitizer.SanitizeFileName(attachment.ContentDisposition?.FileName) ?? "");
+                var fileInfo = new FileInfo(FileNameSanitizer.SanitizeFileName(attachment.ContentDisposition?.FileName) ?? "");
 
                 foreach (string s in extensions)
                 {
-                    if (filePart.Extension.ToUpper().Contains(s.ToUpper()))
+                    if (fileInfo.Extension.ToUpper().Contains(s.ToUpper()))
                     {
                         return true;
                     }
@@ -175,12 +175,11 @@ namespace MailAttachmentManager.SourcePrograms
                         attachment is MimePart &&
                         AttachmentContainsExtension(extensions, attachment))
                     {
-                        var directory = fullDirectoryName;
                         // The result is "<prefix>_<name>". The "attachment.dat" fallback can only
                         // occur when no filter is set, because the filter rejects unnamed parts.
                         string fileName = string.Format("{0}_{1}", prefix, FileNameSanitizer.SanitizeFileName(attachment.ContentDisposition?.FileName ?? "attachment.dat"));
 
-                        var fileToDownload = Path.Combine(directory, fileName);
+                        var fileToDownload = Path.Combine(fullDirectoryName, fileName);
 
                         ProgressEventHandler?.Invoke("Pop3Client: Datei " + fileToDownload + " wird heruntergeladen", EventArgs.Empty);
 

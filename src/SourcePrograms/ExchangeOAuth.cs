@@ -31,7 +31,7 @@ namespace MailAttachmentManager.SourcePrograms
         {
             // Captured before the search, so that mail arriving during the run is still newer than
             // the stored watermark on the next run.
-            DateTime dateTime = DateTime.Now;
+            DateTime exportBegin = DateTime.Now;
             // A null setting does nothing and leaves the watermark untouched.
             if (mailAccountSetting != null)
             {
@@ -126,7 +126,7 @@ namespace MailAttachmentManager.SourcePrograms
                                         // A failed save is rethrown before the move, so the
                                         // message stays in the inbox and the watermark is not
                                         // advanced.
-                                        ProgressEventHandler?.Invoke($"ExchangeOAuthClient: Datei konnte nicht heruntergeladen werden {exception.ToString()}", EventArgs.Empty);
+                                        ProgressEventHandler?.Invoke($"ExchangeOAuthClient: Datei konnte nicht heruntergeladen werden {exception}", EventArgs.Empty);
                                         throw exception;
                                     }
 
@@ -140,17 +140,17 @@ namespace MailAttachmentManager.SourcePrograms
                 }
                 catch (MsalException exception)
                 {
-                    ProgressEventHandler?.Invoke($"ExchangeOAuthClient: beim initialisieren ist folgende Ausnahme ausgelöst worden {exception.ToString()}", EventArgs.Empty);
+                    ProgressEventHandler?.Invoke($"ExchangeOAuthClient: beim initialisieren ist folgende Ausnahme ausgelöst worden {exception}", EventArgs.Empty);
                     throw;
                 }
                 catch (Exception exception)
                 {
-                    ProgressEventHandler?.Invoke($"ExchangeOAuthClient: beim initialisieren ist folgende Ausnahme ausgelöst worden {exception.ToString()}", EventArgs.Empty);
+                    ProgressEventHandler?.Invoke($"ExchangeOAuthClient: beim initialisieren ist folgende Ausnahme ausgelöst worden {exception}", EventArgs.Empty);
                     throw;
                 }
                 // Reached only when no exception escaped. The caller persists the new value
                 // through SettingsManager.Save.
-                SettingsManager.ApplicationSettings.MailIsGreaterThan = dateTime;
+                SettingsManager.ApplicationSettings.MailIsGreaterThan = exportBegin;
                 exchangeService = null;
             }
         }

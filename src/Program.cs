@@ -71,11 +71,11 @@ namespace MailAttachmentManager
                 string message = $"{Assembly.GetExecutingAssembly().GetName().Name} - Version: {Assembly.GetExecutingAssembly().GetName().Version}{platformMessage}\r\nCopyright © melvonor GmbH {DateTime.Now.Year}";
 
                 Program_ProgressEventHandler(message + " - START", EventArgs.Empty);
-                // The task is not awaited; Main polls IsRuning instead. This relies on RunAsync
+                // The task is not awaited; Main polls IsRunning instead. This relies on RunAsync
                 // setting the flag before its first await and clearing it in finally, which also
                 // happens when an account throws.
                 Task runTask = RunAsync();
-                while (IsRuning)
+                while (IsRunning)
                 {
                     Thread.Sleep(600);
                 }
@@ -109,7 +109,7 @@ namespace MailAttachmentManager
             File.AppendAllText(Path.Combine(new FileInfo(SettingsManager.FullFileName).DirectoryName, "LOG", $"{DateTime.Now.Ticks}.log"), stringBuilderLogFile.ToString());
         }
 
-        static bool IsRuning = false;
+        static bool IsRunning = false;
 
         /// <summary>
         /// A new source is created for each account. Settings are saved after each account that
@@ -117,7 +117,7 @@ namespace MailAttachmentManager
         /// </summary>
         static async Task RunAsync()
         {
-            IsRuning = true;
+            IsRunning = true;
             try
             {
                 ISourceProgram sourceProgram = null;
@@ -141,7 +141,7 @@ namespace MailAttachmentManager
             }
             finally
             {
-                IsRuning = false;
+                IsRunning = false;
             }
         }
 

@@ -71,9 +71,9 @@ namespace MailAttachmentManager
                 string message = $"{Assembly.GetExecutingAssembly().GetName().Name} - Version: {Assembly.GetExecutingAssembly().GetName().Version}{platformMessage}\r\nCopyright © melvonor GmbH {DateTime.Now.Year}";
 
                 Program_ProgressEventHandler(message + " - START", EventArgs.Empty);
-                // The task is not awaited; Main polls IsRunning instead. This relies on RunAsync
-                // setting the flag before its first await and clearing it in finally, which also
-                // happens when an account throws.
+                // Main polls IsRunning and waits on the task only at the end. This relies on
+                // RunAsync setting the flag before its first await and clearing it in finally, which
+                // also happens when an account throws.
                 Task runTask = RunAsync();
                 while (IsRunning)
                 {
